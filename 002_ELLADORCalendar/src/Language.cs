@@ -4,7 +4,6 @@ namespace ELLADOR.Calendar
 	using System.Xml;
 	using System.Collections;
 	using System.Windows.Forms;
-	using ELLADOR.Script;
  
 	internal class Language
 	{
