@@ -8,8 +8,8 @@ using System.Windows.Forms;
 using ELLADOR;
 using Xunit;
 
-// Each test builds a Form with a Calendar as a host does; Calendar.cd is static, so the tests
-// share one class and run one after another.
+// Each test builds a Form with a Calendar as a host does; one test sets the process's time zone,
+// so the tests share one class and run one after another.
 public class CalendarTests : IDisposable
 {
     private readonly Form form = new Form { ClientSize = new Size(800, 600) };
@@ -63,6 +63,7 @@ public class CalendarTests : IDisposable
     public void TasksOfSourcesAreDrawnWhereTheirDaysAndHoursAre()
     {
         Assert.Equal(new[] { "CalendarChanged" }, events);
+        new Calendar().NewCalData(); // a second Calendar has sources of its own
         CalData other = calendar.NewCalData();
         other.DataList.Add(new CalTask("20261217100000", "20261217120000", "Review"));
         Assert.False(IsPanel(At(GridPoint(4, 7, 11))));
@@ -160,6 +161,9 @@ public class CalendarTests : IDisposable
         Assert.Equal(24u, calendar.HoursViewed);
         Assert.False(ScrollBar.Visible);
         Assert.Equal(Content.Height, Content.ScrollMax);
+        calendar.Dock = DockStyle.Top;
+        calendar.Height = 10; // shorter than the title
+        Assert.Equal(1, Content.ScrollMax);
     }
 
     [Fact]
@@ -188,8 +192,12 @@ public class CalendarTests : IDisposable
     [Fact]
     public void TaskTimesAsTextMayBeUtcOrBad()
     {
+        Environment.SetEnvironmentVariable("TZ", "Europe/Paris");
+        TimeZoneInfo.ClearCachedData();
         var task = new CalTask("20261216090000Z", "20261216100000", "x");
-        Assert.InRange((task.Start - Wednesday.AddHours(9) - (DateTime.Now - DateTime.UtcNow)).TotalSeconds, -1, 1);
+        Assert.Equal(Wednesday.AddHours(10), task.Start);
+        // Summer time, on the other side of a change from the date above.
+        Assert.Equal(new DateTime(2026, 7, 1, 11, 0, 0), new CalTask("20260701090000Z", "20260701100000", "x").Start);
         Assert.Equal(Wednesday.AddHours(10), task.End);
         Assert.Throws<FormatException>(() => new CalTask("2026-12-16", "20261216100000", "x"));
     }

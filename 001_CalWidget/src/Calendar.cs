@@ -15,10 +15,9 @@ public class Calendar : System.Windows.Forms.Control
     private CalContent cc;
     private CalTitle ct;
     /// <summary>
-    /// This list is static, so every Calendar instance shares the same data. Each new Calendar
-    /// replaces it in its constructor.
+    /// The calendar sources of this Calendar; each instance has its own list.
     /// </summary>
-    public static ArrayList cd;
+    public ArrayList cd;
     private uint hoursViewed;
 
     /// <summary>
@@ -293,7 +292,8 @@ public class Calendar : System.Windows.Forms.Control
         }
         else
         {
-            cc.SetBounds(0, ct.Height, ClientRectangle.Width, ClientRectangle.Height - ct.Height);
+            // At least 1 pixel, as above, so that ScrollMax below is never zero.
+            cc.SetBounds(0, ct.Height, ClientRectangle.Width, Math.Max(1, ClientRectangle.Height - ct.Height));
         }
         if (cc.Style == MonthCalendarStyle.Month)
         {
@@ -307,8 +307,7 @@ public class Calendar : System.Windows.Forms.Control
             if (cc.ScrollMax != cc.Height * 24 / hoursViewed) cc.ScrollMax = (int)(cc.Height * 24 / hoursViewed);
         }
         // LargeChange is the part of the scroll range that fits in one page. Example: Height 300,
-        // ScrollMax 600 gives (600-300)*300/600 = 150. A ScrollMax of zero would divide by zero
-        // here.
+        // ScrollMax 600 gives (600-300)*300/600 = 150.
         vScrollBar1.LargeChange = (cc.ScrollMax - cc.Height) * cc.Height / cc.ScrollMax;
         vScrollBar1.Maximum = cc.ScrollMax - cc.Height;            
         SetScroll();

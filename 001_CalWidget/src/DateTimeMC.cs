@@ -11,9 +11,8 @@ namespace CalWidget
             if (dateParam.EndsWith("Z"))
             {
                 date = DateTime.ParseExact(dateParam.Remove(dateParam.Length - 1, 1), "yyyyMMddHHmmss", null);
-                // Adds the current local-minus-UTC offset, not the offset at the parsed date, so
-                // daylight-saving boundaries can differ.
-                date += DateTime.Now - DateTime.UtcNow;
+                // The offset in force at the parsed date, daylight saving included.
+                date = DateTime.SpecifyKind(date, DateTimeKind.Utc).ToLocalTime();
                 return date;
             }
             
