@@ -66,19 +66,19 @@ public class Calendar : System.Windows.Forms.Control
     /// <returns></returns>
     public CalData NewCalData()
     {
-        CalData aux = new CalData();
+        CalData data = new CalData();
         // The new source is already in the shared list when it is returned. Entries added to it
         // show after UpdateCalendar is called.
-        cd.Add(aux);
-        return aux;
+        cd.Add(data);
+        return data;
     }
     /// <summary>
     /// 删除1个日程表类型
     /// </summary>
-    /// <param name="aux"></param>
-    public void RemoveCalendar(CalData aux)
+    /// <param name="data"></param>
+    public void RemoveCalendar(CalData data)
     {
-        cd.Remove(aux);
+        cd.Remove(data);
         UpdateCalendar();
     }
 
@@ -140,11 +140,11 @@ public class Calendar : System.Windows.Forms.Control
         }
         set
         {
-            int aux = value;
+            int days = value;
             // Any value other than 5 becomes 7, so only five- or seven-day weeks are used.
-            if (aux != 5) aux = 7;
-            cc.DaysByWeek = aux;
-            ct.DaysByWeek = aux;
+            if (days != 5) days = 7;
+            cc.DaysByWeek = days;
+            ct.DaysByWeek = days;
         }
     }
     /// <summary>
@@ -208,12 +208,12 @@ public class Calendar : System.Windows.Forms.Control
         {
             // An unchanged value returns early to skip a relayout.
             if (value == hoursViewed) return;
-            uint aux = value;
+            uint hours = value;
             // The value is clamped to 6..24 hours. For example, 30 becomes 24 and 2 becomes 6.
-            if (aux > 24) aux = 24;
-            if (aux < 6) aux = 6;
-            hoursViewed = aux;
-            Resize2();
+            if (hours > 24) hours = 24;
+            if (hours < 6) hours = 6;
+            hoursViewed = hours;
+            LayoutChildren();
         }
     }
     /// <summary>
@@ -231,7 +231,7 @@ public class Calendar : System.Windows.Forms.Control
             cc.Style = value;
             ct.Style = value;
             // The title height and scroll range depend on the style, so a relayout is needed.
-            Resize2();
+            LayoutChildren();
         }
     }
 
@@ -259,7 +259,7 @@ public class Calendar : System.Windows.Forms.Control
         cc.UpdateCalendar(true);
         ct.UpdateCalendar(true);
     }
-    private void Resize2()
+    private void LayoutChildren()
     {
         // A minimized or not yet sized control has no client area, and the scroll math below
         // divides by the content height.
@@ -322,7 +322,7 @@ public class Calendar : System.Windows.Forms.Control
     /// <param name="e"></param>
     private void CalendarResize(object sender, System.EventArgs e)
     {
-        Resize2();
+        LayoutChildren();
     }
     private void CCDateChanged(object sender, System.EventArgs e)
     {
@@ -367,8 +367,7 @@ public class Calendar : System.Windows.Forms.Control
 
     private void CcKeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
     {
-        Keys key = e.KeyCode;
-        if (key == Keys.Delete)
+        if (e.KeyCode == Keys.Delete)
         {
             // The selected task is removed from every calendar source, because the shown code does
             // not record which CalData owns it. The refresh below always runs, even when nothing
