@@ -67,8 +67,8 @@ public class Calendar : System.Windows.Forms.Control
     public CalData NewCalData()
     {
         CalData data = new CalData();
-        // The new source is already in the shared list when it is returned. Entries added to it
-        // show after UpdateCalendar is called.
+        // The new source is already in this Calendar's list when it is returned. Entries added to
+        // it show after UpdateCalendar is called.
         cd.Add(data);
         return data;
     }
@@ -369,8 +369,8 @@ public class Calendar : System.Windows.Forms.Control
     {
         if (e.KeyCode == Keys.Delete)
         {
-            // The selected task is removed from every calendar source, because the shown code does
-            // not record which CalData owns it. The refresh below always runs, even when nothing
+            // The selected task is removed from every calendar source, because a task does not
+            // record which CalData owns it. The refresh below always runs, even when nothing
             // is selected.
             foreach (CalData cdata in cd)
             {

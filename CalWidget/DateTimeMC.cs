@@ -12,8 +12,7 @@ namespace CalWidget
             {
                 date = DateTime.ParseExact(dateParam.Remove(dateParam.Length - 1, 1), "yyyyMMddHHmmss", null);
                 // The offset in force at the parsed date, daylight saving included.
-                date = DateTime.SpecifyKind(date, DateTimeKind.Utc).ToLocalTime();
-                return date;
+                return DateTime.SpecifyKind(date, DateTimeKind.Utc).ToLocalTime();
             }
             
             return DateTime.ParseExact(dateParam, "yyyyMMddHHmmss", null);

@@ -29,7 +29,6 @@ namespace ELLADOR.Calendar
 
 				string id = null, text = null;
 
-				id = null;
 				while (reader.Read())
 				{
 					switch( reader.NodeType )
